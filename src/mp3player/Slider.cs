@@ -286,7 +286,7 @@ namespace MP3Player
                     return;
 
                 // Set value
-                if ((_value < _min) || (value > _max))
+                if ((value < _min) || (value > _max))
                     throw new ArgumentException("Value must be >= Min and <= Max");
 
                 // Save
