@@ -15,17 +15,15 @@ namespace RedLoader
         private static SonsMod mod;
 
         // Starts the game anew and loads the mod from the folder its assembly sits in.
-        public static T Load<T>() where T : SonsMod, new()
+        public static void Load<T>() where T : SonsMod, new()
         {
             LocalPlayer.IsInWorld = false;
             LocalPlayer.GameObject = null;
             SettingsRegistry.Entries.Clear();
             LoaderEnvironment.ModsDirectory = Path.GetDirectoryName(typeof(T).Assembly.Location);
-            var loaded = new T();
-            mod = loaded;
+            mod = new T();
             mod.OnInitializeMod();
             mod.OnSdkInitialized();
-            return loaded;
         }
 
         public static void StartGame()

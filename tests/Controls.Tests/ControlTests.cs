@@ -7,11 +7,15 @@ using Xunit;
 
 public class ControlTests
 {
-    // Stands in for the window system: runs a control's own mouse handler.
+    // Stands in for the window system: runs a control's own event handler.
+    static void Raise(Control control, string handler, EventArgs e)
+    {
+        control.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
+    }
+
     static void Mouse(Control control, string handler, int x, MouseButtons button = MouseButtons.Left)
     {
-        control.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
-            .Invoke(control, new object[] { new MouseEventArgs(button, 1, x, 10, 0) });
+        Raise(control, handler, new MouseEventArgs(button, 1, x, 10, 0));
     }
 
     static Bitmap Draw(Control control)
@@ -102,8 +106,7 @@ public class ControlTests
         dock.Expand();
         Assert.Equal(300, dock.Width);
 
-        dock.GetType().GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
-            .Invoke(dock, new object[] { EventArgs.Empty });
+        Raise(dock, "OnDoubleClick", EventArgs.Empty);
         Assert.Equal(0, dock.Width);
         dock.Expand();
         Assert.Equal(300, dock.Width);
