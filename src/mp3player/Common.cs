@@ -163,7 +163,7 @@ namespace mp3player
                         {
                             while ((strLine = sr.ReadLine()) != null)
                             {
-                                if (strLine.Contains(".mp3"))
+                                if (strLine.IndexOf(".mp3", StringComparison.OrdinalIgnoreCase) >= 0)
                                 {
                                     strLine = strLine.Trim();
                                     // Quotes are removed so paths copied with surrounding double
@@ -249,7 +249,7 @@ namespace mp3player
             {
                 while ((strLine = sr.ReadLine()) != null)
                 {
-                    if (strLine.Contains(".mp3"))
+                    if (strLine.IndexOf(".mp3", StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         strLine = strLine.Trim();
                         strLine = strLine.Replace("\"", "");
@@ -850,6 +850,7 @@ namespace mp3player
             wkPath.AddBezier(x + r, y + height, x + r - par, y + height, x, y + height - r + par, x, y + height - r);
             wkPath.CloseFigure();
             g.DrawPath(pen, wkPath);
+            wkPath.Dispose();
         }
         /// <summary>
         /// Reads or changes the default playback device's master volume; SetVolume is in percent (0
@@ -857,7 +858,8 @@ namespace mp3player
         /// </summary>
         public static void SetMasterVolume(string cmd)
         {
-            MMDevice device = new MMDeviceEnumerator().GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
+            MMDeviceEnumerator enumerator = new MMDeviceEnumerator();
+            MMDevice device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
             if (cmd == "report")
             {
                 SetVolume = (uint)Math.Floor(device.AudioEndpointVolume.MasterVolumeLevelScalar * 100d);
@@ -882,6 +884,8 @@ namespace mp3player
             {
                 device.AudioEndpointVolume.Mute = false;
             }
+            device.Dispose();
+            enumerator.Dispose();
 
         }
         /// <summary>
