@@ -120,13 +120,13 @@ namespace MP3Player
         {
             base.OnGameStart();
             localPlayer = TheForest.Utils.LocalPlayer.GameObject.transform;
-            var MP3PlayerController = new GameObject("MP3Player");
-            var controller = MP3PlayerController.AddComponent<MusicPlayerController>();
+            var musicObject = new GameObject("MP3Player");
+            var controller = musicObject.AddComponent<MusicPlayerController>();
             // Passing false keeps the local position, rotation and scale, so the player sits at
             // the player's origin instead of at its world spot.
-            MP3PlayerController.transform.SetParent(localPlayer, false);
+            musicObject.transform.SetParent(localPlayer, false);
             // DontDestroyOnLoad keeps the player across scene loads.
-            MP3PlayerController.DontDestroyOnLoad();
+            musicObject.DontDestroyOnLoad();
             // Starts silent so nothing is heard until the play hotkey sets the configured volume.
             controller.SetVolume(0f);
             // The list is chosen once here, so switching enableOldMP3Player later has no effect on

@@ -58,7 +58,7 @@ namespace MP3Player
             // The thumb's left edge is 2 + (Width - 14) * Value / Max. Min is not used. With Width
             // 114, Value 5 and Max 10 it is 2 + 100 * 0.5 = 52. The thumb is 10 by 20 pixels,
             // centred on Height / 2.
-            return new Rectangle(new Point((int)(2.0 + ((this.Width - 14) * ((double)_value / (double)_max))), _top - 10), new Size(10, 20));
+            return new Rectangle(new Point((int)(2.0 + ((this.Width - 14) * ((double)_value / _max))), _top - 10), new Size(10, 20));
         }
 
         // Get the track rectangle on screen (where slider can move)
@@ -149,21 +149,21 @@ namespace MP3Player
         private void SetValue(MouseEventArgs e)
         {
             // Calculate value
-            double _value = ((e.X - 5) / (double)(this.Width - 10) * ((double)this.Max - (double)this.Min)) + this.Min;
+            double newValue = ((e.X - 5) / (double)(this.Width - 10) * ((double)this.Max - (double)this.Min)) + this.Min;
 
             // Ensure value is within bounds
-            if (_value < this.Min)
-                _value = this.Min;
-            if (_value > this.Max)
-                _value = this.Max;
+            if (newValue < this.Min)
+                newValue = this.Min;
+            if (newValue > this.Max)
+                newValue = this.Max;
 
             // Empty range ?
             if (!(this.Min < this.Max))
-                _value = this.Min;
+                newValue = this.Min;
             
             // Ceiling(v - 0.5) rounds to the nearest whole value, with halves going down, so 2.5
             // becomes 2 and 2.6 becomes 3.
-            this.Value = (long)Math.Ceiling(_value - 0.5);
+            this.Value = (long)Math.Ceiling(newValue - 0.5);
         }
 
         /// <summary>
